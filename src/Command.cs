@@ -8,4 +8,5 @@ public abstract class Command
 {
     public abstract KeyCode Key { get; set; }
     public abstract string Description { get; }
+    public abstract void Execute();
 }

@@ -26,6 +26,7 @@ public class InitialObjectPooler : NetworkBehaviour
                 var obj = GameObject.Instantiate(prefab);
                 // Spawn with ownership = server.
                 Spawn(obj, null);
+                spawnedObjects.Add(obj);
             }
 
             // After spawning, despawn so they become poolable objects (if your logic requires)

@@ -89,6 +89,7 @@ public class NetworkMenuUI : MonoBehaviour
 
     private void OnReload()
     {
+        OnJoinMultiplayer();
     }
 
     private void OnJoinMultiplayer()

@@ -19,6 +19,8 @@ public class TreasureObject : MonoBehaviour
 
     public void CollectedPun()
     {
+        Collected();
+        controller.addTotal();
     }
 
     private void OnTriggerEnter(Collider other)

@@ -1,0 +1,9 @@
+namespace Example
+{
+    public partial class World
+    {
+        void BuildArchery()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum ElevatorMoveState
+{
+    NotMoving,
+    Ascending,
+    Descending
+}
