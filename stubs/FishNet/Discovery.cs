@@ -67,7 +67,7 @@ namespace FishNet.Discovery
             StopSearchingForServers();
             var target = new IPEndPoint(IPAddress.Parse(address), port);
             var intervalMs = Math.Max(1, (int)(searchInterval * 1000f));
-            var udp = new UdpClient(0);
+            var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             _searcher = udp;
             Track();
             RunThread(() =>
