@@ -1,9 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.XR.Content.Interaction;
+
 namespace Example
 {
     public partial class World
     {
+        public const int OcclusionLayer = 12;
+        public CarDrivingRoutine Car;
+        public List<Waypoint> Waypoints = new List<Waypoint>();
+        public PassangerSeat Seat;
+        public CarTeleportButton SeatButton;
+        public CarTeleportButton ExitButton;
+
+        // A square loop around a garage, driven to the left from its south-west corner.
         void BuildCar()
         {
+            var route = Obj("Car Route", null, LocationPositions[2]);
+            Vector3[] corners = { new Vector3(8, 0, -4), new Vector3(8, 0, 12), new Vector3(-8, 0, 12), new Vector3(-8, 0, -4) };
+            for (int i = 0; i < corners.Length; i++)
+            {
+                var waypoint = Obj("Waypoint " + i, route.transform, corners[i]).AddComponent<Waypoint>();
+                waypoint.DesiredRotation = 90 - 90 * i;
+                Waypoints.Add(waypoint);
+            }
+            for (int i = 0; i < Waypoints.Count; i++)
+                Waypoints[i].Next = Waypoints[(i + 1) % Waypoints.Count];
+
+            var garage = Obj("Garage", route.transform, new Vector3(0, 2, 4));
+            garage.layer = OcclusionLayer;
+            Box(garage, new Vector3(6, 4, 6));
+
+            var car = Obj("Driving Car", null, Waypoints[3].transform.position);
+            car.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Box(car, new Vector3(3, 2, 6), true).center = new Vector3(0, 1, 4);
+            Set(car.AddComponent<FirstPersonOcclusion>(), "occlusionLayer", (LayerMask)(1 << OcclusionLayer));
+            Car = car.AddComponent<CarDrivingRoutine>();
+            Car.AudioController = car.AddComponent<CarAudioController>();
+            Car._stopSound = car.AddComponent<AudioSource>();
+            Car._tireSound = car.AddComponent<AudioSource>();
+            Car.rotationSpeed = 30;
+            Car._waypoint = Waypoints[0];
+            Car.FrontTires = new List<GameObject> { Obj("Tire FL", car.transform, new Vector3(-0.8f, 0.4f, 1.3f)), Obj("Tire FR", car.transform, new Vector3(0.8f, 0.4f, 1.3f)) };
+            Car.BackTires = new List<GameObject> { Obj("Tire BL", car.transform, new Vector3(-0.8f, 0.4f, -1.3f)), Obj("Tire BR", car.transform, new Vector3(0.8f, 0.4f, -1.3f)) };
+
+            var seat = Obj("Passenger Seat", car.transform, new Vector3(-0.5f, 0.5f, 0));
+            Seat = seat.AddComponent<PassangerSeat>();
+            Seat.ExitSpot = Obj("Exit Spot", seat.transform, new Vector3(-2, -0.5f, 0));
+            SeatButton = SeatTeleportButton("Seat Button", seat.transform, new Vector3(-1.2f, 0.6f, 0));
+            ExitButton = Seat.ExitButton = SeatTeleportButton("Exit Button", seat.transform, new Vector3(0, 0.8f, 0.6f));
+        }
+
+        CarTeleportButton SeatTeleportButton(string name, Transform seat, Vector3 position)
+        {
+            var g = Obj(name, seat, position);
+            Box(g, new Vector3(0.3f, 0.3f, 0.3f));
+            var button = g.AddComponent<CarTeleportButton>();
+            button.button = Obj("Button", g.transform).transform;
+            button.passangerSeat = Seat;
+            return button;
         }
     }
 }

@@ -23,6 +23,11 @@ namespace UnityEngine
         public static void Reset()
         {
             OnReset?.Invoke();
+            foreach (var g in objects)
+            {
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             toDestroy.Clear();
             Kept.Clear();
@@ -59,6 +64,7 @@ namespace UnityEngine
         {
             Frame++;
             Time.time += dt;
+            Input.BeginFrame();
             fixedAccumulator += dt;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
             {
@@ -82,7 +88,6 @@ namespace UnityEngine
             }
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
-            Input.EndFrame();
             foreach (var o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
         }

@@ -21,37 +21,25 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly List<KeyCode> down = new List<KeyCode>(), held = new List<KeyCode>();
-        static readonly List<KeyCode> next = new List<KeyCode>();
+        static readonly List<KeyCode> down = new List<KeyCode>(), next = new List<KeyCode>();
 
         public static void PressKey(KeyCode key) => next.Add(key);
 
-        public static bool anyKeyDown => Begin().Count > 0;
-        public static bool GetKeyDown(KeyCode key) => Begin().Contains(key);
+        public static bool anyKeyDown => down.Count > 0;
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
-        static List<KeyCode> Begin()
+        internal static void BeginFrame()
         {
-            if (next.Count > 0)
-            {
-                down.AddRange(next);
-                next.Clear();
-            }
-            return down;
-        }
-
-        internal static void EndFrame()
-        {
-            Event.current = new Event { type = EventType.Repaint };
             down.Clear();
-            Begin();
-            if (down.Count > 0) Event.current = new Event { type = EventType.KeyDown, keyCode = down[0] };
+            down.AddRange(next);
+            next.Clear();
+            Event.current = new Event { type = down.Count > 0 ? EventType.KeyDown : EventType.Repaint, keyCode = down.FirstOrDefault() };
         }
 
         internal static void Reset()
         {
-            down.Clear();
             next.Clear();
-            Event.current = new Event { type = EventType.Repaint };
+            BeginFrame();
         }
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public Graphic targetGraphic;
-        private bool isInteractable = true;
+        [SerializeField] private bool isInteractable = true;
 
         public bool interactable
         {
@@ -62,7 +62,7 @@ namespace UnityEngine.UI
         }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
-        private bool on;
+        [SerializeField] private bool on;
 
         public bool isOn
         {

@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using FishNet;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    public class ArcheryTests
+    {
+        static World Started()
+        {
+            var world = World.Build();
+            Engine.Step();
+            EventSystem.current.Click(world.StartPlayingButton.gameObject);
+            Play.For(0.1f);
+            return world;
+        }
+
+        static void Shoot(World world, float pull)
+        {
+            world.InteractionManager.SelectEnter(world.RightHand, world.BowString);
+            world.RightHand.transform.position = Vector3.Lerp(world.BowNotch.pullStart.position, world.BowNotch.pullEnd.position, pull);
+            Play.For(0.02f);
+            world.InteractionManager.SelectExit(world.RightHand, world.BowString);
+        }
+
+        [Fact]
+        public void ReleasedStringLaunchesArrowThatStartsRound()
+        {
+            File.Delete("highscore.json");
+            var world = Started();
+            var arrow = (Arrow)world.BowNotch.firstInteractableSelected;
+            Assert.Equal(world.BowNotch.transform.position, arrow.transform.position);
+            Shoot(world, 0.5f);
+            Assert.False(world.BowNotch.hasSelection);
+            Assert.Equal(new Vector3(0, 0, 0.5f * 2000 * Time.fixedDeltaTime), arrow.GetComponent<Rigidbody>().velocity);
+            Play.For(0.5f);
+            Assert.False(arrow.gameObject.activeSelf);
+            Assert.InRange(arrow.transform.position.y, 0.8f, 1.2f);
+            Assert.False(world.ArcheryStart.GetComponent<BoxCollider>().enabled);
+            Assert.Single(Object.FindObjectsOfType<ArcheryTarget>());
+            Play.For(0.7f);
+            Assert.NotNull(world.BowNotch.firstInteractableSelected);
+            Assert.NotSame(arrow, world.BowNotch.firstInteractableSelected);
+            // Nobody in the range at round end: no keyboard, nothing saved.
+            Play.For(60);
+            Assert.True(world.ArcheryStart.GetComponent<MeshRenderer>().enabled);
+            Assert.Equal("", world.Archery.timeLeftText.text);
+            Assert.False(world.Keyboard.gameObject.activeSelf);
+            Assert.False(File.Exists("highscore.json"));
+            Assert.Equal("High Score: 0", world.Archery.highScoreText.text);
+        }
+
+        [Fact]
+        public void HitTargetScoresAndRoundEndHandsKeyboardAndHighScore()
+        {
+            File.Delete("highscore.json");
+            var world = Started();
+            world.Rig.transform.position = new Vector3(100, 0, -2);
+            Shoot(world, 1);
+            Play.For(1.2f);
+            var target = Object.FindObjectOfType<ArcheryTarget>();
+            world.Bow.transform.position = target.transform.position + new Vector3(0.2f, 0, -3);
+            Shoot(world, 1);
+            Play.For(0.2f);
+            var score = (float)Math.Round(Vector3.Distance(target.transform.position, world.Archery.targetEndPosition.position));
+            Assert.True(score > 0);
+            Assert.False(target.gameObject.activeSelf);
+            Assert.Equal($"Score: {score}", world.Archery.scoreText.text);
+            Assert.Equal(score.ToString(), Object.FindObjectOfType<PointsText>().text.text);
+            Play.For(2);
+            Assert.Null(Object.FindObjectOfType<PointsText>());
+            Play.For(58);
+            Assert.True(world.Keyboard.gameObject.activeSelf);
+            Assert.Equal(world.Menu.transform.position, world.Keyboard.transform.position);
+            Assert.Equal(score.ToString(), world.Keyboard.scoreTextField.text);
+            Assert.Contains($":{score}", File.ReadAllText("highscore.json"));
+            foreach (var key in new[] { "b", "o", "b" })
+                EventSystem.current.Click(world.Keyboard.letterButtons.First(b => b.name == key).gameObject);
+            EventSystem.current.Click(world.Keyboard.enterButton.gameObject);
+            Assert.Equal($"bob: {score}", world.ScoreBoard.scoreText.text);
+            Assert.False(world.Keyboard.gameObject.activeSelf);
+
+            world = Started();
+            Play.For(10);
+            Assert.Equal($"High Score: {score}", world.Archery.highScoreText.text);
+        }
+
+        [Fact]
+        public void KeyboardShiftBackspaceLimitAndEmptyEnter()
+        {
+            var world = World.Build();
+            Play.For(0.02f);
+            var keyboard = world.Keyboard;
+            var a = keyboard.letterButtons[0];
+            void Press(params Button[] buttons)
+            {
+                foreach (var button in buttons)
+                    EventSystem.current.Click(button.gameObject);
+            }
+            Assert.False(keyboard.gameObject.activeSelf);
+            keyboard.Activate(7, world.Menu.transform);
+            Assert.Equal("Enter your name", keyboard.nameTextField.text);
+            Press(keyboard.enterButton);
+            Assert.True(keyboard.gameObject.activeSelf);
+            Press(keyboard.shiftButton);
+            Assert.Equal("A", a.GetComponentInChildren<TMPro.TMP_Text>().text);
+            Press(a, a, keyboard.shiftButton, keyboard.shiftButton, a, a);
+            Assert.Equal("AaAA", keyboard.nameTextField.text);
+            Press(keyboard.shiftButton);
+            Assert.Equal("a", a.GetComponentInChildren<TMPro.TMP_Text>().text);
+            Press(a, keyboard.spaceButton, keyboard.backspaceButton);
+            Assert.Equal("AaAAa", keyboard.nameTextField.text);
+            Press(Enumerable.Repeat(a, 10).ToArray());
+            Assert.Equal("AaAAaaaaaaaa", keyboard.nameTextField.text);
+            Press(keyboard.enterButton);
+            Assert.Equal("AaAAaaaaaaaa: 7", world.ScoreBoard.scoreText.text);
+            Assert.False(keyboard.gameObject.activeSelf);
+            keyboard.Activate(3, world.Menu.transform);
+            Press(keyboard.backspaceButton);
+            Assert.Equal("", keyboard.nameTextField.text);
+        }
+
+        [Fact]
+        public void ServerStartPoolsTwentyFiveOfEachPrefab()
+        {
+            var world = World.Build();
+            Engine.Step();
+            EventSystem.current.Click(world.StartPlayingButton.gameObject);
+            var pooled = InstanceFinder.ServerManager.Pooled;
+            Assert.Equal(50, pooled.Count);
+            Assert.All(pooled, g => Assert.False(g.activeSelf));
+            Assert.Equal(25, pooled.Count(g => g.GetComponent<Arrow>() != null));
+            Assert.Equal(25, pooled.Count(g => g.GetComponent<ArcheryTarget>() != null));
+            Assert.DoesNotContain(((Arrow)world.BowNotch.firstInteractableSelected).gameObject, pooled);
+        }
+    }
+}
