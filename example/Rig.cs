@@ -157,6 +157,7 @@ namespace Example
             Floor1Button = FloorButton("Floor 1 Button", MapTab.transform);
             Floor2Button = FloorButton("Floor 2 Button", MapTab.transform);
             var icon1Parent = UI("Player Icon Floor 1", MapTab.transform);
+            icon1Parent.SetActive(false);
             PlayerIcon1 = UI("Icon", icon1Parent.transform).AddComponent<Image>();
             var icon2Parent = UI("Player Icon Floor 2", MapTab.transform);
             PlayerIcon2 = UI("Icon", icon2Parent.transform).AddComponent<Image>();

@@ -180,12 +180,5 @@ public class CarDrivingRoutine : NetworkBehaviour
         // Ensure the final values are exactly the target speeds
         StraightSpeed = targetStraightSpeed;
         rotationSpeed = targetRotationSpeed;
-
-        // Exact comparison holds because the target was assigned directly rather than
-        // interpolated.
-        if (StraightSpeed == 0) // Car fully stopped
-        {
-            stopSoundPlayed = false; // Allow the stop sound to play again if needed
-        }
     }
 }

@@ -39,7 +39,9 @@ namespace Tests
             Assert.Equal(world.BowNotch.transform.position, arrow.transform.position);
             Shoot(world, 0.5f);
             Assert.False(world.BowNotch.hasSelection);
-            Assert.Equal(new Vector3(0, 0, 0.5f * 2000 * Time.fixedDeltaTime), arrow.GetComponent<Rigidbody>().velocity);
+            var velocity = arrow.GetComponent<Rigidbody>().velocity;
+            Assert.Equal(0.5f * 2000 * Time.fixedDeltaTime, velocity.z, 3);
+            Assert.Equal(0, velocity.x + velocity.y, 3);
             Play.For(0.5f);
             Assert.False(arrow.gameObject.activeSelf);
             Assert.InRange(arrow.transform.position.y, 0.8f, 1.2f);

@@ -81,6 +81,7 @@ namespace Tests
             rig.position = Vector3.zero;
             Play.For(0.1f);
             Assert.Null(rig.parent);
+            Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("Error"));
         }
 
         [Fact]
