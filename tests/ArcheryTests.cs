@@ -51,7 +51,7 @@ namespace Tests
             Assert.NotNull(world.BowNotch.firstInteractableSelected);
             Assert.NotSame(arrow, world.BowNotch.firstInteractableSelected);
             // Nobody in the range at round end: no keyboard, nothing saved.
-            Play.For(60);
+            Play.For(60, 0.1f);
             Assert.True(world.ArcheryStart.GetComponent<MeshRenderer>().enabled);
             Assert.Equal("", world.Archery.timeLeftText.text);
             Assert.False(world.Keyboard.gameObject.activeSelf);
@@ -78,7 +78,7 @@ namespace Tests
             Assert.Equal(score.ToString(), Object.FindObjectOfType<PointsText>().text.text);
             Play.For(2);
             Assert.Null(Object.FindObjectOfType<PointsText>());
-            Play.For(58);
+            Play.For(58, 0.1f);
             Assert.True(world.Keyboard.gameObject.activeSelf);
             Assert.Equal(world.Menu.transform.position, world.Keyboard.transform.position);
             Assert.Equal(score.ToString(), world.Keyboard.scoreTextField.text);
@@ -90,7 +90,7 @@ namespace Tests
             Assert.False(world.Keyboard.gameObject.activeSelf);
 
             world = Started();
-            Play.For(10);
+            Play.For(10, 0.1f);
             Assert.Equal($"High Score: {score}", world.Archery.highScoreText.text);
         }
 
