@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using TMPro;
 using Example;
 using FishNet;
 using UnityEngine;
@@ -35,6 +36,7 @@ namespace Tests
         {
             File.Delete("highscore.json");
             var world = Started();
+            world.Archery.roundLength = 10;
             var arrow = (Arrow)world.BowNotch.firstInteractableSelected;
             Assert.Equal(world.BowNotch.transform.position, arrow.transform.position);
             Shoot(world, 0.5f);
@@ -47,11 +49,12 @@ namespace Tests
             Assert.InRange(arrow.transform.position.y, 0.8f, 1.2f);
             Assert.False(world.ArcheryStart.GetComponent<BoxCollider>().enabled);
             Assert.Single(Object.FindObjectsOfType<ArcheryTarget>());
+            Assert.Equal("Time Left: 10", world.Archery.timeLeftText.text);
             Play.For(0.7f);
             Assert.NotNull(world.BowNotch.firstInteractableSelected);
             Assert.NotSame(arrow, world.BowNotch.firstInteractableSelected);
             // Nobody in the range at round end: no keyboard, nothing saved.
-            Play.For(60, 0.1f);
+            Play.For(10);
             Assert.True(world.ArcheryStart.GetComponent<MeshRenderer>().enabled);
             Assert.Equal("", world.Archery.timeLeftText.text);
             Assert.False(world.Keyboard.gameObject.activeSelf);
@@ -64,6 +67,7 @@ namespace Tests
         {
             File.Delete("highscore.json");
             var world = Started();
+            world.Archery.roundLength = 10;
             world.Rig.transform.position = new Vector3(100, 0, -2);
             Shoot(world, 1);
             Play.For(1.2f);
@@ -78,7 +82,7 @@ namespace Tests
             Assert.Equal(score.ToString(), Object.FindObjectOfType<PointsText>().text.text);
             Play.For(2);
             Assert.Null(Object.FindObjectOfType<PointsText>());
-            Play.For(58, 0.1f);
+            Play.For(8);
             Assert.True(world.Keyboard.gameObject.activeSelf);
             Assert.Equal(world.Menu.transform.position, world.Keyboard.transform.position);
             Assert.Equal(score.ToString(), world.Keyboard.scoreTextField.text);
@@ -90,7 +94,7 @@ namespace Tests
             Assert.False(world.Keyboard.gameObject.activeSelf);
 
             world = Started();
-            Play.For(10, 0.1f);
+            Play.For(10);
             Assert.Equal($"High Score: {score}", world.Archery.highScoreText.text);
         }
 
@@ -112,11 +116,11 @@ namespace Tests
             Press(keyboard.enterButton);
             Assert.True(keyboard.gameObject.activeSelf);
             Press(keyboard.shiftButton);
-            Assert.Equal("A", a.GetComponentInChildren<TMPro.TMP_Text>().text);
+            Assert.Equal("A", a.GetComponentInChildren<TMP_Text>().text);
             Press(a, a, keyboard.shiftButton, keyboard.shiftButton, a, a);
             Assert.Equal("AaAA", keyboard.nameTextField.text);
             Press(keyboard.shiftButton);
-            Assert.Equal("a", a.GetComponentInChildren<TMPro.TMP_Text>().text);
+            Assert.Equal("a", a.GetComponentInChildren<TMP_Text>().text);
             Press(a, keyboard.spaceButton, keyboard.backspaceButton);
             Assert.Equal("AaAAa", keyboard.nameTextField.text);
             Press(Enumerable.Repeat(a, 10).ToArray());

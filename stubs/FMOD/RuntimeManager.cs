@@ -15,8 +15,8 @@ namespace FMODUnity
     {
         public static readonly List<EventInstance> Instances = new List<EventInstance>();
         internal static readonly Dictionary<string, float> GlobalParameters = new Dictionary<string, float>();
-        private static readonly Dictionary<string, MixerState> buses = new Dictionary<string, MixerState>();
-        private static readonly Dictionary<string, MixerState> vcas = new Dictionary<string, MixerState>();
+        private static readonly Dictionary<string, Bus> buses = new Dictionary<string, Bus>();
+        private static readonly Dictionary<string, VCA> vcas = new Dictionary<string, VCA>();
 
         static RuntimeManager()
         {
@@ -45,21 +45,21 @@ namespace FMODUnity
 
         public static Bus GetBus(string path)
         {
-            return new Bus(Mixer(buses, path));
+            return Mixer(buses, path);
         }
 
         public static VCA GetVCA(string path)
         {
-            return new VCA(Mixer(vcas, path));
+            return Mixer(vcas, path);
         }
 
-        private static MixerState Mixer(Dictionary<string, MixerState> mixers, string path)
+        private static T Mixer<T>(Dictionary<string, T> mixers, string path) where T : Mixer, new()
         {
-            if (!mixers.TryGetValue(path, out MixerState state))
+            if (!mixers.TryGetValue(path, out T mixer))
             {
-                mixers[path] = state = new MixerState { Path = path };
+                mixers[path] = mixer = new T { Path = path };
             }
-            return state;
+            return mixer;
         }
     }
 

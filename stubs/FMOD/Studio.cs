@@ -88,60 +88,28 @@ namespace FMOD.Studio
         }
     }
 
-    internal class MixerState
+    public class Mixer
     {
-        public string Path;
-        public float Volume = 1f;
-    }
-
-    public struct Bus
-    {
-        private readonly MixerState state;
-
-        internal Bus(MixerState state)
-        {
-            this.state = state;
-        }
-
-        public string Path => state?.Path;
+        private float volume = 1f;
+        public string Path { get; internal set; }
 
         public void setVolume(float volume)
         {
-            if (state != null)
-            {
-                state.Volume = volume;
-            }
+            this.volume = volume;
         }
 
         public void getVolume(out float volume)
         {
-            volume = state == null ? 0f : state.Volume;
+            volume = this.volume;
         }
     }
 
-    public struct VCA
+    public class Bus : Mixer
     {
-        private readonly MixerState state;
+    }
 
-        internal VCA(MixerState state)
-        {
-            this.state = state;
-        }
-
-        public string Path => state?.Path;
-
-        public void setVolume(float volume)
-        {
-            if (state != null)
-            {
-                state.Volume = volume;
-            }
-        }
-
-        public void getVolume(out float volume)
-        {
-            volume = state == null ? 0f : state.Volume;
-        }
+    public class VCA : Mixer
+    {
     }
 
     public struct System

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static int Frame { get; private set; }
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Object> toDestroy = new List<Object>();
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         internal static readonly HashSet<Object> Kept = new HashSet<Object>();
         internal static bool quit;
         static bool loading;
@@ -122,7 +122,7 @@ namespace UnityEngine
         internal static void Send(Behaviour b, string message, params object[] args)
         {
             if (b.destroyed) return;
-            var key = (b.GetType(), message + args.Length);
+            var key = (b.GetType(), message, args.Length);
             if (!messages.TryGetValue(key, out var method))
             {
                 for (var t = b.GetType(); method == null && t != null; t = t.BaseType)

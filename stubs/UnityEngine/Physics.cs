@@ -105,13 +105,14 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             foreach (var body in Live<Rigidbody>()) body.Simulate(dt);
-            var colliders = Live<Collider>().Where(c => c.enabled).ToList();
+            var colliders = Live<Collider>().Where(c => c.enabled).Select(c => (c, c.bounds)).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.bounds.Intersects(b.bounds)) now.Add((a, b));
+                    var (a, boundsA) = colliders[i];
+                    var (b, boundsB) = colliders[j];
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && boundsA.Intersects(boundsB)) now.Add((a, b));
                 }
             var before = touching;
             touching = now;
