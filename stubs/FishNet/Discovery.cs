@@ -35,8 +35,6 @@ namespace FishNet.Discovery
         private UdpClient _advertiser;
         private UdpClient _searcher;
 
-        public bool IsAdvertising => _advertiser != null;
-        public bool IsSearching => _searcher != null;
 
         public void StartAdvertisingServer()
         {

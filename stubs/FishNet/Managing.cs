@@ -62,11 +62,7 @@ namespace FishNet.Managing
 
         internal void Spawn(GameObject go, NetworkConnection owner)
         {
-            if (!Started || go == null || _spawned.Contains(go))
-            {
-                Debug.LogWarning("Spawn ignored: the server is not started or the object is already spawned.");
-                return;
-            }
+            if (!Started || go == null || _spawned.Contains(go)) return;
             _pooled.Remove(go);
             _spawned.Add(go);
             go.SetActive(true);
@@ -81,11 +77,7 @@ namespace FishNet.Managing
 
         internal void Despawn(GameObject go, DespawnType? type)
         {
-            if (go == null || !_spawned.Remove(go))
-            {
-                Debug.LogWarning("Despawn ignored: the object is not spawned.");
-                return;
-            }
+            if (go == null || !_spawned.Remove(go)) return;
             foreach (var nb in go.GetComponentsInChildren<NetworkBehaviour>(true)) nb.Stop();
             var net = go.GetComponent<NetworkObject>();
             if (net != null) net.Owner = null;
