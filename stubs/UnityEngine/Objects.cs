@@ -192,7 +192,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
         public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
-        public void CancelInvoke() => invokes.Clear();
     }
 
     public class Transform : Component, IEnumerable

@@ -24,7 +24,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
     public interface IXRHoverInteractor : IXRInteractor
     {
         List<IXRHoverInteractable> interactablesHovered { get; }
-        bool hasHover { get; }
     }
 
     public interface IXRSelectInteractor : IXRInteractor
@@ -44,7 +43,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
     public interface IXRHoverInteractable : IXRInteractable
     {
         List<IXRHoverInteractor> interactorsHovering { get; }
-        bool isHovered { get; }
     }
 
     public interface IXRSelectInteractable : IXRInteractable
@@ -139,16 +137,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
                 SelectExit(source, target);
             foreach (var source in target.interactorsHovering.ToArray())
                 HoverExit(source, target);
-        }
-
-        public bool IsRegistered(IXRInteractor interactor)
-        {
-            return interactor is XRBaseInteractor source && m_Interactors.Contains(source);
-        }
-
-        public bool IsRegistered(IXRInteractable interactable)
-        {
-            return interactable is XRBaseInteractable target && m_Interactables.Contains(target);
         }
 
         public virtual void HoverEnter(IXRHoverInteractor interactor, IXRHoverInteractable interactable)
@@ -309,7 +297,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         public Transform attachTransform { get; set; }
         public List<IXRHoverInteractable> interactablesHovered { get; } = new List<IXRHoverInteractable>();
-        public bool hasHover => interactablesHovered.Count > 0;
         public List<IXRSelectInteractable> interactablesSelected { get; } = new List<IXRSelectInteractable>();
         public bool hasSelection => interactablesSelected.Count > 0;
         public IXRSelectInteractable firstInteractableSelected => hasSelection ? interactablesSelected[0] : null;
@@ -410,7 +397,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         public List<Collider> colliders { get; } = new List<Collider>();
         public List<IXRHoverInteractor> interactorsHovering { get; } = new List<IXRHoverInteractor>();
-        public bool isHovered => interactorsHovering.Count > 0;
         public List<IXRSelectInteractor> interactorsSelecting { get; } = new List<IXRSelectInteractor>();
         public bool isSelected => interactorsSelecting.Count > 0;
         public IXRSelectInteractor firstInteractorSelecting => isSelected ? interactorsSelecting[0] : null;
