@@ -269,7 +269,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
         {
             foreach (var collider in interactable.colliders)
             {
-                if (collider != null && collider.enabled && collider.gameObject.activeInHierarchy && collider.bounds.Contains(point))
+                if (collider != null && collider.enabled && collider.gameObject.activeInHierarchy && collider.box.Contains(point))
                     return true;
             }
             return false;
