@@ -16,8 +16,9 @@ namespace Example
         public Material LiftButtonDefault = new Material { name = "Button Default" };
         public Material LiftButtonPressed = new Material { name = "Button Pressed" };
 
-        // The shaft lies at +z of each landing: the call areas (z -2.35..-0.15) and the box's
-        // trigger (z 0.5..2.5) stay apart; call buttons sit beside the doors, outside both.
+        // The shaft lies at +z of each landing: the call areas (z -2.35..0.45) and the box's
+        // trigger (z 0.5..2.5) stay apart; call buttons (z 0.2) sit beside the doors, inside the
+        // call area, so a hand pressing one stays in it.
         void BuildElevator()
         {
             var root = Obj("Elevator", null, LocationPositions[1]);
@@ -32,7 +33,7 @@ namespace Example
             for (int floor = 1; floor <= 2; floor++)
             {
                 var landing = Obj("Landing " + floor, root.transform, new Vector3(0, 5 * (floor - 1), 0));
-                Box(landing, new Vector3(3, 2, 2.2f), true).center = new Vector3(0, 1, -1.25f);
+                Box(landing, new Vector3(3, 2, 2.8f), true).center = new Vector3(0, 1, -0.95f);
                 var outer = LiftLandings[floor - 1] = landing.AddComponent<ElevatorOuter>();
                 outer.box = Lift;
                 outer.floor = floor;

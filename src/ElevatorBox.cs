@@ -6,8 +6,11 @@ using UnityEngine;
 
 /// <summary>
 /// The lift car. It carries players standing in its trigger between the landings' boxPos points,
-/// and opens its own doors together with the landing's. A call or door move that comes while
-/// another one runs is ignored, so buttons that repeat their request every step start only one.
+/// and opens its own doors together with the landing's. A trip or door move asked for while
+/// another one runs is dropped, so buttons that repeat their request every step start only one.
+/// A call at the box's floor and interestExpired wait for the running move instead: then the call
+/// opens the doors (or brings the box back if it has left), and interestExpired closes them if
+/// the box is still on that floor.
 /// </summary>
 public class ElevatorBox : NetworkBehaviour
 {
@@ -36,9 +39,14 @@ public class ElevatorBox : NetworkBehaviour
 
     public IEnumerator callElevator(int floor)
     {
-        if (busy)
+        if (busy && floor != currentFloor)
         {
             yield break;
+        }
+
+        while (busy)
+        {
+            yield return null;
         }
 
         if (floor == currentFloor)
@@ -53,7 +61,20 @@ public class ElevatorBox : NetworkBehaviour
 
     public void interestExpired()
     {
-        StartCoroutine(CloseDoors());
+        StartCoroutine(CloseDoorsAfterMove(currentFloor));
+    }
+
+    private IEnumerator CloseDoorsAfterMove(int floor)
+    {
+        while (busy)
+        {
+            yield return null;
+        }
+
+        if (floor == currentFloor)
+        {
+            yield return CloseDoors();
+        }
     }
 
     public IEnumerator LiftTransferSequence()

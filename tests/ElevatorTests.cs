@@ -138,5 +138,36 @@ namespace Tests
             Play.For(1);
             Assert.Equal(Vector3.zero, root.InverseTransformPoint(button.transform.position));
         }
+
+        [Fact]
+        public void CallAndLeavingDuringADoorMoveWaitForItAndPressingTheCallButtonKeepsDoorsOpen()
+        {
+            var world = World.Build();
+            var rig = world.Rig.transform;
+            var landing = world.LiftLandings[0];
+            var call = world.LiftCallButtons[0];
+            var stand = landing.transform.position + new Vector3(0, 0, -1.25f);
+            rig.position = stand;
+            Play.For(0.1f);
+            Touch(world, call);
+            Release(world);
+            Play.For(4.2f);
+            Touch(world, call);
+            Release(world);
+            Play.For(1);
+            AssertDoors(landing, world.Lift, true);
+
+            rig.position = Vector3.zero;
+            Play.For(1);
+            rig.position = stand;
+            Touch(world, call);
+            Release(world);
+            Play.For(4.7f);
+            Assert.Equal(ElevatorState.OpeningDoors, world.Lift.state);
+            rig.position = world.Lift.transform.position + new Vector3(0, 0, -0.2f);
+            Play.For(10);
+            AssertDoors(landing, world.Lift, false);
+            Assert.Equal(2, Started("ElevatorDoorClosing"));
+        }
     }
 }
