@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using _PROJECT.Multiplayer.NewBow;
 using _PROJECT.Scripts.Bow;
+using _PROJECT.Scripts.Bow.Extra;
 using FishNet.Object;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,6 +14,7 @@ namespace Example
         public const int RangeTriggerLayer = 10, ArrowLayer = 11;
         public ArcheryRange Archery;
         public StartTarget ArcheryStart;
+        public Target PracticeTarget;
         public Bow Bow;
         public TwoHandedBowNotch BowNotch;
         public XRBaseInteractable BowString;
@@ -20,8 +22,8 @@ namespace Example
         public ScoreBoard ScoreBoard;
 
         // The player stands near z -2 and shoots along +z: the bow at z -1, the start target at z 5,
-        // targets crossing x -8..8 at z 10..14. The range's trigger (z -5..15) stays clear of the
-        // teleport location (z -9.5..-6.5).
+        // the practice target at x -4 z 3, targets crossing x -8..8 at z 10..14. The range's trigger
+        // (z -5..15) stays clear of the teleport location (z -9.5..-6.5).
         void BuildArchery()
         {
             var root = Obj("Archery Range", null, LocationPositions[0]);
@@ -56,6 +58,13 @@ namespace Example
             ArcheryStart.archeryRange = Archery;
             ArcheryStart.textCanvas = UI("Start Text", start.transform, new Vector3(0, 0.8f, 0)).AddComponent<Canvas>();
             Text("Label", ArcheryStart.textCanvas.transform, "Shoot to start");
+
+            var practice = Obj("Practice Target", root.transform, new Vector3(-4, 1.3f, 3));
+            practice.AddComponent<MeshRenderer>();
+            practice.AddComponent<Rigidbody>().useGravity = false;
+            Box(practice, new Vector3(1, 1, 0.2f));
+            PracticeTarget = practice.AddComponent<Target>();
+            PracticeTarget.otherMaterial = new Material { name = "Target Hit" };
 
             var arrow = Engine.Prefab("Arrow");
             arrow.layer = ArrowLayer;

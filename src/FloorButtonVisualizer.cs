@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class FloorButtonVisualizer : MonoBehaviour
+public class FloorButtonVisualizer : MonoBehaviour, ISelectHandler, IDeselectHandler
 {
     public Sprite InactiveSprite;
     public Sprite ActiveSprite;

@@ -272,6 +272,7 @@ public class Menu : MonoBehaviour
             case InputDeviceChange.Reconnected:
                 // Toggle AB button usage on
                 openMenuAction.action.Enable();
+                openMenuAction.action.performed -= ToggleMenu;
                 openMenuAction.action.performed += ToggleMenu;
                 break;
         }

@@ -9,7 +9,7 @@ using static UnityEngine.Rendering.VirtualTexturing.Debugging;
 using FMODUnity;
 using FMOD.Studio;
 
-public class MenuTeleportButton : MonoBehaviour
+public class MenuTeleportButton : MonoBehaviour, ISelectHandler, IDeselectHandler
 {
     public Sprite NormalSprite;
     public Sprite HoverSprite;

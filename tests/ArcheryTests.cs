@@ -99,6 +99,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ArrowHitTurnsAndPushesThePracticeTarget()
+        {
+            var world = Started();
+            var target = world.PracticeTarget;
+            var arrow = (Arrow)world.BowNotch.firstInteractableSelected;
+            world.Bow.transform.position = target.transform.position + new Vector3(0, 0, -2);
+            Shoot(world, 1);
+            Play.For(0.2f);
+            Assert.Same(target.otherMaterial, target.GetComponent<MeshRenderer>().material);
+            Assert.True(arrow.transform.forward * (target.forceAmount * Time.fixedDeltaTime) == target.GetComponent<Rigidbody>().velocity);
+        }
+
+        [Fact]
         public void KeyboardShiftBackspaceLimitAndEmptyEnter()
         {
             var world = World.Build();

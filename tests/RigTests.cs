@@ -54,13 +54,17 @@ namespace Tests
             Assert.Equal(3, Starts("MapOpen"));
             world.Rig.transform.position = Vector3.zero;
             world.MenuAction.Perform(1f);
-            var device = new UnityEngine.InputSystem.InputDevice("Controller");
-            InputSystem.RaiseDeviceChange(device, InputDeviceChange.Disconnected);
+            var devices = new[] { new UnityEngine.InputSystem.InputDevice("Left"), new UnityEngine.InputSystem.InputDevice("Right") };
+            foreach (var device in devices)
+                InputSystem.RaiseDeviceChange(device, InputDeviceChange.Disconnected);
             world.MenuAction.Perform(1f);
             Assert.False(canvas.enabled);
-            InputSystem.RaiseDeviceChange(device, InputDeviceChange.Reconnected);
+            foreach (var device in devices)
+                InputSystem.RaiseDeviceChange(device, InputDeviceChange.Reconnected);
             world.MenuAction.Perform(1f);
             Assert.True(canvas.enabled);
+            world.MenuAction.Perform(1f);
+            Assert.False(canvas.enabled);
         }
 
         [Fact]
@@ -127,6 +131,25 @@ namespace Tests
                     Assert.Equal(floor == i + 1 ? "Active" : "Inactive", floors[i].GetComponent<Image>().sprite.name);
                 }
             }
+        }
+
+        [Fact]
+        public void SelectedMapButtonsLightAndClicksSelectThem()
+        {
+            var world = World.Build();
+            Play.For(0.1f);
+            var (floor1, floor2, teleport) = (world.Floor1Button.gameObject, world.Floor2Button.gameObject, world.TeleportButtons[0].gameObject);
+            string Sprite(GameObject g) => g.GetComponent<Image>().sprite?.name;
+            Click(world.Floor1Button);
+            Click(world.Floor2Button);
+            Assert.Equal(new[] { floor1, floor2 }, RuntimeManager.Instances.Where(i => i.Path == "event:/Hover").Select(i => i.AttachedTo));
+            EventSystem.current.SetSelectedGameObject(floor1);
+            Assert.Equal("Active", Sprite(floor1));
+            EventSystem.current.SetSelectedGameObject(floor2);
+            Assert.Equal(("Inactive", "Active"), (Sprite(floor1), Sprite(floor2)));
+            EventSystem.current.SetSelectedGameObject(teleport);
+            Assert.Equal(("Inactive", "Hover"), (Sprite(floor2), Sprite(teleport)));
+            Assert.Equal(5, Starts("Hover"));
         }
 
         [Fact]

@@ -90,6 +90,10 @@ namespace UnityEngine.EventSystems
 
         public void Click(GameObject target)
         {
+            if (target.TryGetComponent(out UI.Selectable selectable) && selectable.isActiveAndEnabled && selectable.interactable)
+            {
+                SetSelectedGameObject(target);
+            }
             Send<IPointerClickHandler>(target, h => h.OnPointerClick(Pointer(target)));
         }
 
