@@ -22,6 +22,7 @@ namespace Example
             {
                 var location = Obj(LocationNames[i], null, LocationPositions[i] + new Vector3(0, 0, -8));
                 location.AddComponent<TeleportationAnchor>();
+                Box(location, new Vector3(1, 0.1f, 1));
                 var teleportLocation = location.AddComponent<TeleportLocation>();
                 teleportLocation.Name = LocationNames[i];
                 var area = Obj("Location Trigger", location.transform);
@@ -29,7 +30,10 @@ namespace Example
                 area.AddComponent<TeleportLocationCollider>().parent = teleportLocation;
                 Locations.Add(teleportLocation);
             }
-            Obj("Floor").AddComponent<TeleportationArea>();
+            // The floor around the start ends short of every area's trigger.
+            var floor = Obj("Floor");
+            floor.AddComponent<TeleportationArea>();
+            Box(floor, new Vector3(20, 0.1f, 20)).center = new Vector3(0, -0.05f, 0);
         }
 
         void BuildSpaceZone()
@@ -39,6 +43,11 @@ namespace Example
             SpaceInstructions = Obj("Space Instructions", zone.transform, new Vector3(0, 2, 0));
             SpaceZone = zone.AddComponent<SpaceEnterCollider>();
             SpaceZone.InstructionText = SpaceInstructions;
+            // A wall whose up faces into the zone: standing on it is standing sideways.
+            var wall = Obj("Space Wall", zone.transform, new Vector3(4.8f, 0, 0));
+            wall.transform.rotation = Quaternion.Euler(0, 0, 90);
+            wall.AddComponent<TeleportationArea>();
+            Box(wall, new Vector3(8, 0.2f, 8));
         }
     }
 }

@@ -94,6 +94,7 @@ namespace Example
 
             TeleportRay = Obj("Teleport Ray", CameraOffset, new Vector3(0.2f, 1.2f, 0.3f));
             TeleportRay.AddComponent<XRRayInteractor>();
+            TeleportRay.AddComponent<ActionBasedController>().selectAction = new InputActionProperty(TeleportAction);
             TeleportLine = TeleportRay.AddComponent<XRInteractorLineVisual>();
             TeleportLine.reticle = Obj("Reticle", TeleportRay.transform);
             var rayActivator = TeleportRay.AddComponent<ActivateTeleportationRay>();

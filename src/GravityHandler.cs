@@ -35,7 +35,7 @@ public class GravityHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Only reads and logs the reticle rotation; gravity is not changed here.
+    /// In space, turns gravity to the reticle's rotation.
     /// </summary>
     void OnTeleport(InputAction.CallbackContext context)
     {
@@ -43,6 +43,7 @@ public class GravityHandler : MonoBehaviour
         {
             Quaternion targetRotation = TeleportRayLine.reticle.transform.rotation;
             Debug.Log("Teleport detected! Adjusting gravity... New rotation is: " + targetRotation.eulerAngles);
+            AdjustGravity(targetRotation);
         }
     }
 

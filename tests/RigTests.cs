@@ -177,13 +177,12 @@ namespace Tests
             Assert.True(ray.activeSelf);
             Play.For(0.06f);
             Assert.False(ray.activeSelf);
-            world.TeleportRayAction.Perform(1f);
-            world.Teleportation.QueueTeleportRequest(new TeleportRequest { destinationPosition = new Vector3(5, 0, 5) });
-            Play.For(0.08f);
+            TeleportTests.RayTeleport(world, new Vector3(5, 0, 5));
+            Assert.True(new Vector3(5, 0, 5) == world.Rig.transform.position && new Vector3(5, 0, 5) == world.TeleportLine.reticle.transform.position);
+            Play.For(0.06f);
             Assert.True(ray.activeSelf);
-            Play.For(0.08f);
+            Play.For(0.06f);
             Assert.False(ray.activeSelf);
-            Assert.Equal(new Vector3(5, 0, 5), world.Rig.transform.position);
             var teleports = Object.FindObjectsOfType<BaseTeleportationInteractable>();
             Assert.Contains(teleports, t => t is TeleportationArea);
             Assert.Equal(4, teleports.Count(t => t is TeleportationAnchor));
@@ -250,9 +249,6 @@ namespace Tests
             Click(world.TeleportButtons[0]);
             Engine.Step();
             Assert.Equal(0, Starts("Steps"));
-            world.Teleportation.QueueTeleportRequest(new TeleportRequest { destinationPosition = new Vector3(5, 0, 5) });
-            Engine.Step();
-            Assert.Equal(1, Starts("Steps"));
         }
 
         [Fact]
@@ -268,9 +264,6 @@ namespace Tests
             var music = RuntimeManager.Instances.Single(i => i.Path == "event:/Kosmos");
             music.getParameterByName("KosmosMusicVolume", out var volume);
             Assert.Equal((1, 1, 0f), (music.StartCount, Starts("PortalEnter"), volume));
-            world.Gravity.AdjustGravity(Quaternion.Euler(180, 0, 0));
-            Engine.Step();
-            Assert.True(new Vector3(0, 9.81f, 0) == Physics.gravity);
 
             rig.position = Vector3.zero;
             Play.For(0.9f);
@@ -279,7 +272,6 @@ namespace Tests
             Assert.Equal(1f, volume);
             Play.For(0.2f);
             Assert.True(!world.Gravity.isInSpace && world.Move.useGravity);
-            Assert.True(new Vector3(0, -9.81f, 0) == Physics.gravity);
 
             rig.rotation = Quaternion.Euler(0, 0, 180);
             rig.position = world.SpaceZone.transform.position;

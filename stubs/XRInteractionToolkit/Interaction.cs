@@ -1,6 +1,7 @@
-// Stand-in for the XR Interaction Toolkit's interaction core: a manager that registers interactors and interactables, hovers by attach point inside colliders, and selects on request.
+// Stand-in for the XR Interaction Toolkit's interaction core: a manager that registers interactors and interactables, hovers by attach point inside colliders or by what a ray hits, and selects on request or while a controller's select action is held; the ray's line visual places its reticle.
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.InputSystem;
 
 namespace UnityEngine.XR.Interaction.Toolkit
 {
@@ -215,6 +216,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
                     UnregisterInteractable(interactable);
             }
             UpdateHovers();
+            UpdateSelections();
             Process(XRInteractionUpdateOrder.UpdatePhase.Dynamic);
         }
 
@@ -242,14 +244,15 @@ namespace UnityEngine.XR.Interaction.Toolkit
         {
             foreach (var interactor in m_Interactors.ToArray())
             {
-                // Ray interactors would need ray casts; they hover only through HoverEnter.
-                if (interactor is XRRayInteractor || !m_Interactors.Contains(interactor))
+                if (!m_Interactors.Contains(interactor))
                     continue;
+                var ray = interactor as XRRayInteractor;
+                ray?.Cast();
                 var targets = new List<XRBaseInteractable>();
                 foreach (var interactable in m_Interactables)
                 {
                     if (interactor.CanHover(interactable) && interactable.IsHoverableBy(interactor)
-                        && Inside(interactable, interactor.GetAttachTransform(interactable).position))
+                        && (ray != null ? ray.Hits(interactable) : Inside(interactable, interactor.GetAttachTransform(interactable).position)))
                         targets.Add(interactable);
                 }
                 foreach (var hovered in interactor.interactablesHovered.ToArray())
@@ -262,6 +265,26 @@ namespace UnityEngine.XR.Interaction.Toolkit
                     if (m_Interactors.Contains(interactor) && m_Interactables.Contains(target))
                         HoverEnter(interactor, target);
                 }
+            }
+        }
+
+        // An interactor under an ActionBasedController selects what it hovers while the select action is held,
+        // and lets go when it is released.
+        void UpdateSelections()
+        {
+            foreach (var interactor in m_Interactors.ToArray())
+            {
+                var controller = interactor.GetComponentInParent<ActionBasedController>();
+                if (controller == null || !m_Interactors.Contains(interactor))
+                    continue;
+                var action = controller.selectAction.action;
+                if (action == null || action.ReadValue<float>() <= 0f)
+                {
+                    if (interactor.hasSelection)
+                        SelectExit(interactor, interactor.firstInteractableSelected);
+                }
+                else if (!interactor.hasSelection && interactor.interactablesHovered.Count > 0)
+                    SelectEnter(interactor, (XRBaseInteractable)interactor.interactablesHovered[0]);
             }
         }
 
@@ -363,8 +386,35 @@ namespace UnityEngine.XR.Interaction.Toolkit
     {
     }
 
+    public class ActionBasedController : MonoBehaviour
+    {
+        public InputActionProperty selectAction { get; set; }
+    }
+
+    // The teleport ray: it hits the first collider that is no trigger along its forward, and
+    // hovers teleport interactables only, as its interaction layers would be set.
     public class XRRayInteractor : XRBaseControllerInteractor
     {
+        const float k_MaxRaycastDistance = 30f;
+        RaycastHit m_Hit;
+        bool m_HasHit;
+
+        internal void Cast()
+        {
+            var start = transform.position;
+            var end = start + transform.forward * k_MaxRaycastDistance;
+            while ((m_HasHit = Physics.Linecast(start, end, out m_Hit)) && m_Hit.collider.isTrigger)
+                start = m_Hit.point + transform.forward * 1e-3f;
+        }
+
+        internal bool TryGetHit(out RaycastHit hit)
+        {
+            hit = m_Hit;
+            return m_HasHit;
+        }
+
+        internal bool Hits(XRBaseInteractable interactable) =>
+            m_HasHit && interactable is BaseTeleportationInteractable && interactable.colliders.Contains(m_Hit.collider);
     }
 
     public class XRSocketInteractor : XRBaseInteractor
@@ -494,5 +544,15 @@ namespace UnityEngine.XR.Interaction.Toolkit
     public class XRInteractorLineVisual : MonoBehaviour
     {
         public GameObject reticle { get; set; }
+
+        // The reticle lies on the surface the ray hits, its forward along the ray's heading.
+        void LateUpdate()
+        {
+            var ray = GetComponent<XRRayInteractor>();
+            if (reticle == null || ray == null || !ray.TryGetHit(out var hit))
+                return;
+            reticle.transform.position = hit.point;
+            reticle.transform.rotation = Quaternion.LookRotation(Vector3.Cross(transform.right, hit.normal), hit.normal);
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the XR Interaction Toolkit's locomotion: providers that move, turn and teleport the rig's XROrigin.
+// Stand-in for the XR Interaction Toolkit's locomotion: providers that move, turn and teleport the rig's XROrigin, and the teleport areas and anchors that queue their requests.
 using System;
 using Unity.XR.CoreUtils;
 using UnityEngine.InputSystem;
@@ -178,16 +178,40 @@ namespace UnityEngine.XR.Interaction.Toolkit
         void OnTurnPerformed(InputAction.CallbackContext context) => SnapTurn(context.ReadValue<Vector2>().x);
     }
 
+    // Teleports when an interactor lets go of it: the rig stands on this object's up and keeps its heading.
     public abstract class BaseTeleportationInteractable : XRBaseInteractable
     {
         public TeleportationProvider teleportationProvider { get; set; }
+
+        internal abstract bool GetDestination(IXRSelectInteractor interactor, out Vector3 destination);
+
+        protected override void OnSelectExited(SelectExitEventArgs args)
+        {
+            base.OnSelectExited(args);
+            if (teleportationProvider != null && GetDestination(args.interactorObject, out var destination))
+                teleportationProvider.QueueTeleportRequest(new TeleportRequest { destinationPosition = destination, destinationRotation = transform.rotation, matchOrientation = MatchOrientation.TargetUp });
+        }
     }
 
+    // Lands where the ray hits the area.
     public class TeleportationArea : BaseTeleportationInteractable
     {
+        internal override bool GetDestination(IXRSelectInteractor interactor, out Vector3 destination)
+        {
+            destination = default;
+            if (!(interactor is XRRayInteractor ray) || !ray.TryGetHit(out var hit) || !colliders.Contains(hit.collider))
+                return false;
+            destination = hit.point;
+            return true;
+        }
     }
 
     public class TeleportationAnchor : BaseTeleportationInteractable
     {
+        internal override bool GetDestination(IXRSelectInteractor interactor, out Vector3 destination)
+        {
+            destination = transform.position;
+            return true;
+        }
     }
 }
