@@ -13,25 +13,29 @@ namespace Example
         public CarTeleportButton SeatButton;
         public CarTeleportButton ExitButton;
 
-        // A square loop around a garage, driven to the left from its south-west corner.
+        // A loop around a garage, driven to the left from its south side: four straights joined by
+        // corners of radius 10, each laid as waypoints 15 degrees apart that face along the arc, so
+        // the car faces the way it drives.
         void BuildCar()
         {
             var route = Obj("Car Route", null, LocationPositions[2]);
-            Vector3[] corners = { new Vector3(8, 0, -4), new Vector3(8, 0, 12), new Vector3(-8, 0, 12), new Vector3(-8, 0, -4) };
-            for (int i = 0; i < corners.Length; i++)
+            Vector3[] centres = { new Vector3(3, 0, 6), new Vector3(3, 0, 12), new Vector3(-3, 0, 12), new Vector3(-3, 0, 6) };
+            for (int i = 0; i < 28; i++)
             {
-                var waypoint = Obj("Waypoint " + i, route.transform, corners[i]).AddComponent<Waypoint>();
-                waypoint.DesiredRotation = 90 - 90 * i;
+                float heading = 90 - 90 * (i / 7) - 15 * (i % 7);
+                var position = centres[i / 7] + Quaternion.Euler(0, heading, 0) * Vector3.right * 10;
+                var waypoint = Obj("Waypoint " + i, route.transform, position).AddComponent<Waypoint>();
+                waypoint.DesiredRotation = heading;
                 Waypoints.Add(waypoint);
             }
             for (int i = 0; i < Waypoints.Count; i++)
                 Waypoints[i].Next = Waypoints[(i + 1) % Waypoints.Count];
 
-            var garage = Obj("Garage", route.transform, new Vector3(0, 2, 4));
+            var garage = Obj("Garage", route.transform, new Vector3(0, 2, 9));
             garage.layer = OcclusionLayer;
             Box(garage, new Vector3(6, 4, 6));
 
-            var car = Obj("Driving Car", null, Waypoints[3].transform.position);
+            var car = Obj("Driving Car", null, Waypoints[27].transform.position);
             car.transform.rotation = Quaternion.Euler(0, 90, 0);
             Box(car, new Vector3(3, 2, 6), true).center = new Vector3(0, 1, 4);
             Set(car.AddComponent<FirstPersonOcclusion>(), "occlusionLayer", (LayerMask)(1 << OcclusionLayer));

@@ -15,8 +15,19 @@ namespace Tests
             return value;
         }
 
+        // Drives on, checking each frame that the car moves within 20 degrees of the way it faces.
+        static void DriveFacingForward(Transform car, float seconds)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += 0.02f)
+            {
+                var from = car.position;
+                Play.For(0.02f);
+                Assert.InRange(Vector3.Dot(car.forward, (car.position - from).normalized), Mathf.Cos(20 * Mathf.Deg2Rad), 1.001f);
+            }
+        }
+
         [Fact]
-        public void DrivesTheLoopSteeringAtEachTurn()
+        public void DrivesTheLoopFacingForwardAndSteeringIntoEachTurn()
         {
             var world = World.Build();
             var car = world.Car.transform;
@@ -26,31 +37,33 @@ namespace Tests
             var roll = back.localRotation;
             Play.For(0.02f);
             Assert.Equal(5.4f, Quaternion.Angle(roll, back.localRotation), 1);
-            Play.For(3.2f);
-            Assert.Same(world.Waypoints[1], world.Car._waypoint);
+            DriveFacingForward(car, 2.4f);
+            Assert.InRange(Quaternion.Angle(car.rotation, Quaternion.Euler(0, 90, 0)), 30f, 60f);
             Assert.Equal(Mathf.Cos(40 * Mathf.Deg2Rad), Vector3.Dot(car.right, front.right), 2);
             Assert.Equal(1f, Vector3.Dot(car.right, back.right), 3);
             Assert.Equal(1300f, Param("event:/CarModulatedDriving", "RPM"));
-            for (int i = 0; i < 200 && world.Car._waypoint == world.Waypoints[1]; i++)
-                Play.For(0.02f);
-            Assert.Same(world.Waypoints[2], world.Car._waypoint);
-            Assert.InRange(Quaternion.Angle(car.rotation, Quaternion.identity), 0f, 1f);
+            DriveFacingForward(car, 2.2f);
+            Assert.Equal(0f, Quaternion.Angle(car.rotation, Quaternion.identity));
             Assert.Equal(1f, Vector3.Dot(car.right, front.right), 3);
             Assert.Equal(1450f, Param("event:/CarModulatedDriving", "RPM"));
-            Play.For(6.5f);
+            DriveFacingForward(car, 12.6f);
             Assert.Same(world.Waypoints[0], world.Car._waypoint);
         }
 
         [Fact]
-        public void HaltsForAPlayerOnlyAndResumes()
+        public void HaltsOnlyForAPlayerInFrontAndResumes()
         {
             var world = World.Build();
             var car = world.Car;
-            Play.For(0.5f);
+            Play.For(2.6f);
+            Assert.InRange(Quaternion.Angle(car.transform.rotation, Quaternion.Euler(0, 90, 0)), 40f, 50f);
+            // Midway through the first corner the trigger is turned about 45 degrees: a player
+            // beside it is inside its world-aligned bounds but outside the box itself.
             var crate = new GameObject("Crate");
             World.Box(crate, Vector3.one);
             crate.transform.position = car.transform.TransformPoint(new Vector3(0, 0.5f, 4));
-            Play.For(1f);
+            world.Rig.transform.position = car.transform.TransformPoint(new Vector3(3.5f, 0, 4));
+            Play.For(0.2f);
             Assert.Equal(5f, car.StraightSpeed);
             world.Rig.transform.position = car.transform.TransformPoint(new Vector3(0, 0, 6));
             Play.For(0.5f);
@@ -64,10 +77,11 @@ namespace Tests
             Play.For(1f);
             Assert.Equal(stopped, car.transform.position);
             world.Rig.transform.position = Vector3.zero;
+            Play.For(0.02f);
+            Assert.Equal(1450f, Param("event:/CarModulatedDriving", "RPM"));
             Play.For(1.1f);
             Assert.Equal(5f, car.StraightSpeed);
             Assert.Equal(30f, car.rotationSpeed);
-            Assert.Equal(1450f, Param("event:/CarModulatedDriving", "RPM"));
         }
 
         [Fact]
@@ -95,11 +109,12 @@ namespace Tests
         }
 
         [Fact]
-        public void SeatButtonSeatsThePlayerAndExitButtonLetsThemOut()
+        public void PassengerRidesALoopAndTheExitButtonLetsHimOut()
         {
             var world = World.Build();
             var canvas = world.Menu.GetComponent<Canvas>();
             Play.For(0.5f);
+            world.Rig.transform.position = world.Car.transform.TransformPoint(new Vector3(-2.5f, 0, 0));
             world.RightHand.transform.position = world.SeatButton.transform.position;
             Play.For(0.02f);
             Assert.Same(world.Seat.transform, world.Rig.transform.parent);
@@ -108,6 +123,9 @@ namespace Tests
             Assert.False(canvas.enabled);
             RuntimeManager.StudioSystem.getParameterByName("CarPassengerLogic", out float logic);
             Assert.Equal(2f, logic);
+            Play.For(17.2f);
+            Assert.Same(world.Waypoints[0], world.Car._waypoint);
+            Assert.Equal(5f, world.Car.StraightSpeed);
             world.RightHand.transform.position = world.ExitButton.transform.position;
             Play.For(0.02f);
             Assert.Null(world.Rig.transform.parent);
@@ -117,13 +135,19 @@ namespace Tests
             Assert.True(canvas.enabled);
             RuntimeManager.StudioSystem.getParameterByName("CarPassengerLogic", out logic);
             Assert.Equal(0f, logic);
+            for (int i = 0; i < 50; i++)
+            {
+                Play.For(0.02f);
+                Assert.Null(world.Rig.transform.parent);
+            }
+            Assert.Equal(5f, world.Car.StraightSpeed);
         }
 
         [Fact]
         public void GarageBetweenCameraAndCarOccludesItsSound()
         {
             var world = World.Build();
-            world.Rig.transform.position = new Vector3(10, 0, 114);
+            world.Rig.transform.position = new Vector3(2, 0, 117);
             Play.For(0.02f);
             Assert.Equal(1f, Param("event:/CarModulatedDriving", "Occlusion"));
             world.Rig.transform.position = Vector3.zero;
