@@ -71,4 +71,11 @@ public class ActivateTeleportationRay : MonoBehaviour
         teleportRay.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        activateTeleportRay.action.performed -= ShowRay;
+        activateTeleportRay.action.canceled -= HideRayPerformed;
+        teleportationProvider.endLocomotion -= HideRayPerformed;
+    }
+
 }

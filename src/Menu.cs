@@ -115,7 +115,7 @@ public class Menu : MonoBehaviour
     public void DeactivateMenu()
     {
         // The action stays subscribed, but ToggleMenu returns early until ReactivateMenu runs.
-        canvas.enabled = false;
+        setCanvasVisibility(false);
         activated = false;
     }
 

@@ -129,6 +129,7 @@ public class NetworkMenuUI : MonoBehaviour
             // Disable the UI camera
             uiCamera.enabled = false;
             Debug.Log("Disabled placeholder audio source");
+            placeholderAudioListener.enabled = false;
 
             InstanceFinder.ClientManager.StartConnection(endPoint.Address.ToString());
             statusText.text = $"Joined server: {endPoint.Address}";
