@@ -17,6 +17,7 @@ public class HandPresencePhysics : MonoBehaviour
         rb.velocity = (target.position - transform.position) / Time.fixedDeltaTime;
         Quaternion rotationDifference = target.rotation * Quaternion.Inverse(transform.rotation);
         rotationDifference.ToAngleAxis(out float angleinDigree, out Vector3 rotationAxis);
+        if (angleinDigree > 180) angleinDigree -= 360;
         Vector3 rotationDifferenceinDegree = angleinDigree * rotationAxis;
 
         // The degree offset becomes radians per second, so the rotation gap also closes in one

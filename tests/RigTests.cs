@@ -326,6 +326,14 @@ namespace Tests
             var hand = world.LeftPhysicsHand.transform;
             Assert.True(world.LeftHand.transform.position == hand.position);
             Assert.True(Quaternion.Angle(world.LeftHand.transform.rotation, hand.rotation) < 0.1f);
+
+            // The tracked hand turns 20 degrees through yaw 180: the physics hand turns the short way.
+            world.LeftHand.transform.localRotation = Quaternion.Euler(0, 170, 0);
+            Engine.Step();
+            world.LeftHand.transform.localRotation = Quaternion.Euler(0, -170, 0);
+            Engine.Step();
+            Assert.True(hand.GetComponent<Rigidbody>().angularVelocity.magnitude < 21 * Mathf.Deg2Rad / Time.fixedDeltaTime);
+            Assert.True(Quaternion.Angle(world.LeftHand.transform.rotation, hand.rotation) < 0.1f);
         }
 
         [Fact]
