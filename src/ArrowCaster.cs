@@ -46,7 +46,7 @@ public class ArrowCaster : NetworkBehaviour
         var hasHit = Physics.Linecast(lastPosition, tip.position, out hit, layerMask);
         // After a miss, the start moves up to the tip. Each frame's linecast then covers only the
         // path since the last frame, so a fast arrow cannot skip past a thin target. After a hit,
-        // the start is kept.
+        // the start is kept until the next launch clears it.
         lastPosition = hasHit ? lastPosition : tip.position;
         return hasHit;
     }
@@ -65,6 +65,7 @@ public class ArrowCaster : NetworkBehaviour
 
     private void LaunchArrow(Vector3 force)
     {
+        lastPosition = Vector3.zero;
         _lifeTime = Time.time;
         _launched = true;
         // Ownership is given up and the arrow is detached before physics starts, so the rigidbody
@@ -99,9 +100,9 @@ public class ArrowCaster : NetworkBehaviour
 
     private void SetDirection()
     {
-        // The arrow is aligned to its velocity only while moving along +z faster than 0.5.
+        // The arrow is aligned to its velocity only while moving faster than 0.5, in any direction.
         // Otherwise it keeps its facing.
-        if (_rigidbody.velocity.z > 0.5f)
+        if (_rigidbody.velocity.magnitude > 0.5f)
             transform.forward = _rigidbody.velocity;
     }
 

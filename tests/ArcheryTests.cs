@@ -112,6 +112,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ArrowPulledFromAWallFliesWhenShotAgain()
+        {
+            var world = Started();
+            World.Box(World.Obj("Wall", null, world.Bow.transform.position + new Vector3(0, 0, 2)), new Vector3(2, 2, 0.2f));
+            var arrow = (Arrow)world.BowNotch.firstInteractableSelected;
+            Shoot(world, 1);
+            Play.For(1.2f);
+            // The player takes the new arrow off the bow, pulls the first out of the wall, carries
+            // the bow past the wall and notches the first arrow again.
+            world.InteractionManager.SelectEnter(world.LeftHand, world.BowNotch.firstInteractableSelected);
+            world.RightHand.transform.position = arrow.transform.position;
+            world.InteractionManager.SelectEnter(world.RightHand, arrow);
+            world.Bow.transform.position += new Vector3(0, 0, 3);
+            Play.For(1.1f);
+            world.RightHand.transform.position = world.BowNotch.transform.position;
+            world.InteractionManager.SelectEnter(world.BowNotch, arrow);
+            Shoot(world, 1);
+            Play.For(0.2f);
+            Assert.False(world.ArcheryStart.GetComponent<BoxCollider>().enabled);
+        }
+
+        [Fact]
         public void KeyboardShiftBackspaceLimitAndEmptyEnter()
         {
             var world = World.Build();

@@ -50,6 +50,7 @@ namespace _PROJECT.Scripts.Bow
         private void LaunchArrowRPC()
         {
             if (!IsServer) return;
+            if (IsInvoking(nameof(CreateArrowServer))) return;
             Debug.Log("Got launch arrow RPC");
             if (_notch.hasSelection)
                 _interactionManager.SelectExit(_notch, _notch.firstInteractableSelected);
