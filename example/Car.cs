@@ -62,6 +62,10 @@ namespace Example
             var button = g.AddComponent<CarTeleportButton>();
             button.button = Obj("Button", g.transform).transform;
             button.passangerSeat = Seat;
+            // A scene holds its serialized events even when they have no listeners.
+            Set(button, "m_OnPress", new UnityEngine.Events.UnityEvent());
+            Set(button, "m_OnRelease", new UnityEngine.Events.UnityEvent());
+            Set(button, "m_OnValueChange", new CarTeleportButton.ValueChangeEvent());
             return button;
         }
     }

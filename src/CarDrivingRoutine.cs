@@ -24,6 +24,7 @@ public class CarDrivingRoutine : NetworkBehaviour
     private float stopThreshold = 0.05f;
     private bool stopSoundPlayed = false;
     private bool isBeingStoppedByPlayer = false;
+    private int playerCollidersInside = 0;
 
     [Header("Tires")]
     public List<GameObject> FrontTires;
@@ -137,6 +138,7 @@ public class CarDrivingRoutine : NetworkBehaviour
     {
         // Only colliders under an XRPlayerMirror halt the car.
         if (other.GetComponentInParent<XRPlayerMirror>() == null) return;
+        if (playerCollidersInside++ > 0) return;
 
         // When the player enters, stop the car smoothly
         isBeingStoppedByPlayer = true;
@@ -149,6 +151,7 @@ public class CarDrivingRoutine : NetworkBehaviour
     private void OnTriggerExit(Collider other)
     {
         if (other.GetComponentInParent<XRPlayerMirror>() == null) return;
+        if (--playerCollidersInside > 0) return;
 
         // When the player exits, resume the original speed smoothly
         isBeingStoppedByPlayer = false;

@@ -78,7 +78,7 @@ public class PassangerSeat : NetworkBehaviour
         player.transform.SetParent(transform); // Attach to the car for consistent movement
         player.transform.localPosition = -distanceToChild; // Center in the car's local space
         player.transform.localRotation = Quaternion.identity; // Reset rotation to align with the car
-        tutorialCarChildTransform.localRotation = transform.rotation; // Set rotation to car's front right direction
+        tutorialCarChildTransform.rotation = transform.rotation; // Set rotation to car's front right direction
 
         disablePlayerLocomotion(player);
     }

@@ -73,6 +73,8 @@ namespace Tests
             Assert.Equal(0f, car.StraightSpeed);
             Assert.Equal(0f, car.rotationSpeed);
             Assert.Equal(1, RuntimeManager.Instances.First(i => i.Path == "event:/BoltCarStopSound").StartCount);
+            // A hand leaves the trigger while the body stays inside: the car stays halted.
+            world.RightHand.transform.position = car.transform.TransformPoint(new Vector3(0, 1, -3));
             var stopped = car.transform.position;
             Play.For(1f);
             Assert.Equal(stopped, car.transform.position);
@@ -118,7 +120,15 @@ namespace Tests
             world.RightHand.transform.position = world.SeatButton.transform.position;
             Play.For(0.02f);
             Assert.Same(world.Seat.transform, world.Rig.transform.parent);
+            Assert.Equal(0f, Quaternion.Angle(world.Seat.transform.rotation, world.CameraOffset.rotation), 1);
             Assert.False(world.Locomotion.gameObject.activeSelf);
+            // The seat is taken, so poking its button only pushes it down: from above, then 0.12 in.
+            var seatButton = world.SeatButton.transform;
+            world.RightHand.transform.position = seatButton.TransformPoint(new Vector3(0, 0.05f, 0));
+            Play.For(0.02f);
+            world.RightHand.transform.position = seatButton.TransformPoint(new Vector3(0, -0.12f, 0));
+            Play.For(0.02f);
+            Assert.Equal(-0.11f, world.SeatButton.button.localPosition.y, 3);
             world.MenuAction.Perform(1f);
             Assert.False(canvas.enabled);
             RuntimeManager.StudioSystem.getParameterByName("CarPassengerLogic", out float logic);

@@ -95,7 +95,7 @@ namespace UnityEngine.XR.Content.Interaction
         void Start()
         {
             if (m_Button != null)
-                m_BaseButtonPosition = m_Button.position;
+                m_BaseButtonPosition = m_Button.localPosition;
         }
 
         protected override void OnEnable()
