@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The lift car. It carries players standing in its trigger between the landings' boxPos points,
 /// and opens its own doors together with the landing's. A trip or door move asked for while
-/// another one runs is dropped, so buttons that repeat their request every step start only one.
+/// another one runs is dropped, so lit buttons repeat their request once the box is no longer busy.
 /// A call at the box's floor and interestExpired wait for the running move instead: then the call
 /// opens the doors (or brings the box back if it has left), and interestExpired closes them if
 /// the box is still on that floor.
@@ -30,7 +30,7 @@ public class ElevatorBox : NetworkBehaviour
     public Transform rightDoorOpenPos;
     public Transform rightDoorClosedPos;
 
-    private bool busy;
+    public bool busy { get; private set; }
 
     private ElevatorOuter Landing(int floor)
     {

@@ -92,7 +92,7 @@ public class ElevatorSpringyButton : MonoBehaviour
                 return;
             }
 
-            Pressed();
+            if (!box.busy) Pressed();
             return;
         }
 
@@ -106,7 +106,7 @@ public class ElevatorSpringyButton : MonoBehaviour
                     return;
                 }
 
-                Pressed();
+                if (!box.busy) Pressed();
                 return;
             }
             else if (isCloseDoorsButton)
@@ -118,7 +118,7 @@ public class ElevatorSpringyButton : MonoBehaviour
                     StartCoroutine(DeactivateAfterDelay(0.5f));
                     return;
                 }
-                Pressed();
+                if (!box.busy) Pressed();
                 return;
             }
             else
@@ -130,7 +130,7 @@ public class ElevatorSpringyButton : MonoBehaviour
                     return;
                 }
 
-                Pressed();
+                if (!box.busy) Pressed();
                 return;
             }
         }

@@ -82,6 +82,8 @@ namespace Tests
             Play.For(0.1f);
             Assert.Null(rig.parent);
             Assert.DoesNotContain(Debug.Logged, l => l.StartsWith("Error"));
+            // Pressed while the doors closed: once at the press, once more when the box was free.
+            Assert.Equal(2, Debug.Logged.Count(l => l == "Lift transfer sequence"));
         }
 
         [Fact]
