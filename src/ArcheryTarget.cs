@@ -15,7 +15,7 @@ public class ArcheryTarget : NetworkBehaviour, IArrowHittable
 
     private bool _flipDirection;
 
-    public override void Awake___UserLogic()
+    private void Awake()
     {
         _flipDirection = UnityEngine.Random.value > 0.5f;
     }

@@ -17,7 +17,7 @@ public class ArrowCaster : NetworkBehaviour
     private Arrow _arrow;
     private RaycastHit _hit;
 
-    public override void Awake___UserLogic()
+    private void Awake()
     {
         _rigidbody = GetComponent<Rigidbody>();
         _arrow = GetComponent<Arrow>();

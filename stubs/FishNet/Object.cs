@@ -60,15 +60,6 @@ namespace FishNet.Object
             }
         }
 
-        protected virtual void Awake()
-        {
-            Awake___UserLogic();
-        }
-
-        public virtual void Awake___UserLogic()
-        {
-        }
-
         public virtual void OnStartServer()
         {
         }
