@@ -85,8 +85,8 @@ public class ElevatorSpringyButton : MonoBehaviour
 
         if (!isInsideButton && box != null)
         {
-            // An outer button's request is met once the box is on its floor.
-            if (box.currentFloor == designatedFloor)
+            // An outer button's request is met once the box opens its doors on its floor.
+            if (box.currentFloor == designatedFloor && box.state == ElevatorState.OpeningDoors)
             {
                 StartCoroutine(DeactivateAfterDelay(0.5f));
                 return;

@@ -142,6 +142,31 @@ namespace Tests
         }
 
         [Fact]
+        public void ACallFromTheFloorTheBoxLeavesStaysLitUntilTheBoxIsBack()
+        {
+            var world = World.Build();
+            var landing = world.LiftLandings[0];
+            var call = world.LiftCallButtons[0];
+            world.Rig.transform.position = landing.transform.position + new Vector3(0, 0, -1.25f);
+            Play.For(0.1f);
+            Touch(world, call);
+            Release(world);
+            Play.For(4.2f);
+            Touch(world, world.LiftFloorButtons[1]);
+            Release(world);
+            Play.For(1);
+            Touch(world, call);
+            Release(world);
+            Play.For(10);
+            Assert.Equal(2, world.Lift.currentFloor);
+            Assert.Same(world.LiftButtonPressed, call.targetRenderers[0].sharedMaterial);
+            Play.For(10);
+            Assert.Equal(1, world.Lift.currentFloor);
+            Assert.Equal(ElevatorState.OpeningDoors, world.Lift.state);
+            Assert.Same(world.LiftButtonDefault, call.targetRenderers[0].sharedMaterial);
+        }
+
+        [Fact]
         public void CallAndLeavingDuringADoorMoveWaitForItAndPressingTheCallButtonKeepsDoorsOpen()
         {
             var world = World.Build();
