@@ -45,6 +45,29 @@ namespace Tests
         }
 
         [Fact]
+        public void LettingGoOfTheRayWhileSelectIsHeldTeleportsNowhere()
+        {
+            var world = World.Build();
+            Play.For(0.1f);
+            var rig = world.Rig.transform;
+            var anchor = world.Locations[0].transform.position;
+            rig.position = anchor + new Vector3(0, 0, -4);
+            var ray = world.TeleportRay.transform;
+            world.TeleportRayAction.Perform(1f);
+            ray.rotation = Quaternion.LookRotation(anchor - ray.position);
+            Engine.Step();
+            world.TeleportAction.Perform(1f);
+            Engine.Step();
+            world.TeleportRayAction.Cancel();
+            Play.For(0.2f);
+            Assert.False(world.TeleportRay.activeSelf);
+            world.TeleportAction.Cancel();
+            Play.For(0.2f);
+            Assert.True(anchor + new Vector3(0, 0, -4) == rig.position);
+            Assert.Equal(0, Steps);
+        }
+
+        [Fact]
         public void InSpaceTheRaySelectTurnsGravityAndTeleportsOntoTheWall()
         {
             var world = World.Build();

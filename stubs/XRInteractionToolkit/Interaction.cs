@@ -78,6 +78,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
         public IXRSelectInteractor interactorObject { get; set; }
         public IXRSelectInteractable interactableObject { get; set; }
         public XRInteractionManager manager { get; set; }
+        public bool isCanceled { get; set; }
     }
 
     public class HoverEnterEvent : UnityEvent<HoverEnterEventArgs> { }
@@ -119,7 +120,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
             if (!(interactor is XRBaseInteractor source) || !m_Interactors.Remove(source))
                 return;
             foreach (var target in source.interactablesSelected.ToArray())
-                SelectExit(source, target);
+                SelectExit(source, target, true);
             foreach (var target in source.interactablesHovered.ToArray())
                 HoverExit(source, target);
         }
@@ -135,7 +136,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
             if (!(interactable is XRBaseInteractable target) || !m_Interactables.Remove(target))
                 return;
             foreach (var source in target.interactorsSelecting.ToArray())
-                SelectExit(source, target);
+                SelectExit(source, target, true);
             foreach (var source in target.interactorsHovering.ToArray())
                 HoverExit(source, target);
         }
@@ -187,13 +188,19 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         public virtual void SelectExit(IXRSelectInteractor interactor, IXRSelectInteractable interactable)
         {
+            SelectExit(interactor, interactable, false);
+        }
+
+        // A selection ended by unregistering either side is canceled, not released.
+        void SelectExit(IXRSelectInteractor interactor, IXRSelectInteractable interactable, bool canceled)
+        {
             var source = interactor as XRBaseInteractor;
             var target = interactable as XRBaseInteractable;
             if (ReferenceEquals(source, null) || ReferenceEquals(target, null) || !source.interactablesSelected.Remove(target))
                 return;
             target.interactorsSelecting.Remove(source);
             source.m_LastSelectExitTime = Time.time;
-            var args = new SelectExitEventArgs { interactorObject = source, interactableObject = target, manager = this };
+            var args = new SelectExitEventArgs { interactorObject = source, interactableObject = target, manager = this, isCanceled = canceled };
             source.RaiseSelectExited(args);
             target.RaiseSelectExited(args);
         }

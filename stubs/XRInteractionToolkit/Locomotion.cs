@@ -178,7 +178,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
         void OnTurnPerformed(InputAction.CallbackContext context) => SnapTurn(context.ReadValue<Vector2>().x);
     }
 
-    // Teleports when an interactor lets go of it: the rig stands on this object's up and keeps its heading.
+    // Teleports when an interactor lets go of it, not when the selection is canceled: the rig stands on this object's up and keeps its heading.
     public abstract class BaseTeleportationInteractable : XRBaseInteractable
     {
         public TeleportationProvider teleportationProvider { get; set; }
@@ -188,7 +188,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
         protected override void OnSelectExited(SelectExitEventArgs args)
         {
             base.OnSelectExited(args);
-            if (teleportationProvider != null && GetDestination(args.interactorObject, out var destination))
+            if (!args.isCanceled && teleportationProvider != null && GetDestination(args.interactorObject, out var destination))
                 teleportationProvider.QueueTeleportRequest(new TeleportRequest { destinationPosition = destination, destinationRotation = transform.rotation, matchOrientation = MatchOrientation.TargetUp });
         }
     }
