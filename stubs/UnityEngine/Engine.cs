@@ -19,6 +19,26 @@ namespace UnityEngine
         internal static bool quit;
         static bool loading;
         static float fixedAccumulator;
+        static readonly Dictionary<FieldInfo, object> initialStatics = new Dictionary<FieldInfo, object>();
+
+        static Engine()
+        {
+            AppDomain.CurrentDomain.AssemblyLoad += (_, e) => KeepInitialStatics(e.LoadedAssembly);
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                KeepInitialStatics(assembly);
+        }
+
+        // Entering play mode reloads the scripts, so Reset puts their static fields back to these first values.
+        static void KeepInitialStatics(Assembly assembly)
+        {
+            if (!assembly.GetReferencedAssemblies().Any(r => r.Name == typeof(Engine).Assembly.GetName().Name))
+                return;
+            foreach (var type in assembly.GetTypes().Where(t => typeof(Object).IsAssignableFrom(t) && !t.ContainsGenericParameters))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    initialStatics[field] = field.GetValue(null);
+            }
+        }
 
         public static void Reset()
         {
@@ -41,6 +61,8 @@ namespace UnityEngine
             Debug.Logged.Clear();
             PlayerPrefs.Reset();
             Random.InitState(0);
+            foreach (var initial in initialStatics)
+                initial.Key.SetValue(null, initial.Value);
         }
 
         public static void BeginLoad() => loading = true;
