@@ -10,8 +10,8 @@ namespace Tests
     {
         static int Steps => RuntimeManager.Instances.Where(i => i.Path == "event:/Steps").Sum(i => i.StartCount);
 
-        // Holds the ray, aims it at the target, presses and releases select.
-        internal static void RayTeleport(World world, Vector3 target)
+        // Holds the ray, aims it at the target and presses select.
+        static void AimAndSelect(World world, Vector3 target)
         {
             var ray = world.TeleportRay.transform;
             world.TeleportRayAction.Perform(1f);
@@ -19,6 +19,12 @@ namespace Tests
             Engine.Step();
             world.TeleportAction.Perform(1f);
             Engine.Step();
+        }
+
+        // Then releases select.
+        internal static void RayTeleport(World world, Vector3 target)
+        {
+            AimAndSelect(world, target);
             world.TeleportAction.Cancel();
             Engine.Step();
         }
@@ -52,12 +58,7 @@ namespace Tests
             var rig = world.Rig.transform;
             var anchor = world.Locations[0].transform.position;
             rig.position = anchor + new Vector3(0, 0, -4);
-            var ray = world.TeleportRay.transform;
-            world.TeleportRayAction.Perform(1f);
-            ray.rotation = Quaternion.LookRotation(anchor - ray.position);
-            Engine.Step();
-            world.TeleportAction.Perform(1f);
-            Engine.Step();
+            AimAndSelect(world, anchor);
             world.TeleportRayAction.Cancel();
             Play.For(0.2f);
             Assert.False(world.TeleportRay.activeSelf);
